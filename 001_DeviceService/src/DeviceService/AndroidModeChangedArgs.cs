@@ -1,4 +1,4 @@
-using androidDataAnalysis;
+using DeviceServiceCpp;
 
 namespace DeviceService
 {

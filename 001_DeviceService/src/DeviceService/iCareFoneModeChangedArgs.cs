@@ -1,3 +1,5 @@
+using DeviceServiceCpp;
+
 namespace DeviceService
 {
     /// <summary>

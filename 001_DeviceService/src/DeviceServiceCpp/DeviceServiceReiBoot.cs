@@ -141,11 +141,12 @@ namespace DeviceServiceCpp
         }
 
         /// <summary>
-        /// Always returns -1; nothing is updated.
+        /// Removes the current device's iTunesCDB, which the device then rebuilds: 0 when removed,
+        /// -1 when no device is connected or the file cannot be removed.
         /// </summary>
         public int UpdateiTunesCDBFile()
         {
-            return -1;
+            return Module1.DeleteDeviceFile(this.m_currentDeviceHandle, m_iTunesCDBFilePath);
         }
     }
 }

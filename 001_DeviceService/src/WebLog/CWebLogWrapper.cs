@@ -2,12 +2,23 @@ using System;
 using System.Runtime.InteropServices;
 using System.Threading;
 
+using Peldabex.Util;
 
-namespace WebLog
+namespace WebLogWrapper
 {
-      public class CWebLog:IDisposable
+      public class CWebLogWrapper:IDisposable
       {
-        public static CWebLog getInstance()
+        /// <summary>
+        /// Creates the native log object; the init flag says whether that worked.
+        /// </summary>
+        unsafe
+        private CWebLogWrapper()
+        {
+            m_pWebLog = Module1.CreateExportObj();
+            m_initFlag = m_pWebLog != null;
+        }
+
+        public static CWebLogWrapper getInstance()
         {
             if (null == m_instance)
             {
@@ -16,7 +27,7 @@ namespace WebLog
                 // instance after the first check.
                 if (null==m_instance)
                 {
-                    m_instance=new CWebLog();
+                    m_instance=new CWebLogWrapper();
                 }
                 _mut.ReleaseMutex();
             }
@@ -30,6 +41,22 @@ namespace WebLog
         public bool IsInit()
         {
             return m_initFlag;
+        }
+
+        /// <summary>
+        /// Hands one record to the native log; nothing is sent before init succeeded.
+        /// </summary>
+        unsafe
+        public void AddUserLog(LogInfo info)
+        {
+            if (!m_initFlag)
+            {
+                return;
+            }
+            fixed (char* version = info.Version ?? "", email = info.RegisterName ?? "")
+            {
+                Module1.AddUserLog(m_pWebLog, info.Opcode, info.ProductID, info.LanguageID, info.SiteID, version, email);
+            }
         }
 
         unsafe
@@ -51,7 +78,7 @@ namespace WebLog
 
         static Mutex _mut = new Mutex();
 
-        static CWebLog m_instance;
+        static CWebLogWrapper m_instance;
 
 
         unsafe IWebLog* m_pWebLog;
