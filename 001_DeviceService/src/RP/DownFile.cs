@@ -1,6 +1,6 @@
 using System;
 
-namespace RP
+namespace TunesCareDLL
 {
     public enum DwonloadStatus
     {
