@@ -81,7 +81,7 @@ namespace TunesCare
             ///-----------------------------------------------------------------------------
             /// 添加启动web log
 
-            LogHelper.GetInstance().WriteWebLog(UserOperation.OneClickRepairTool_Start);
+            LogHelper.GetInstance().WriteWebLog(UserOperation.USER_OPERATION_STARTUP);
 
             /// -----------------------------------------------------------------------------
 

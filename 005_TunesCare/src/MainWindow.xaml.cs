@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 
-using Peldabex.Native;
 using Peldabex.Util;
 
 using Peldabex.UI.Controls;
@@ -82,15 +81,15 @@ namespace TunesCare
         private void btn_faceBook_Click(object sender, RoutedEventArgs e)
         {
             mainFrame_PreviewMouseDown(sender, null);
-            LogHelper.GetInstance().WriteWebLog(UserOperation.HyperLinkClick_FaceBook);
-            Process.Start(ConfigManager.GetInstance().AppConfig.SiteInfo.FaceBookURL);
+            LogHelper.GetInstance().WriteWebLog(UserOperation.USER_OPERATION_FACEBOOK);
+            Process.Start(new ProcessStartInfo(ConfigManager.GetInstance().AppConfig.SiteInfo.FaceBookURL) { UseShellExecute = true });
         }
 
         private void menu_help_Click(object sender, RoutedEventArgs e)
         {
             // The help address comes from the language strings, so each language can point to its
             // own page.
-            Process.Start(LanguageHelper.GetInstance().GetString("website_help"));
+            Process.Start(new ProcessStartInfo(LanguageHelper.GetInstance().GetString("website_help")) { UseShellExecute = true });
         }
 
         private void mainFrame_Navigated(object sender, NavigationEventArgs e)
@@ -149,7 +148,7 @@ namespace TunesCare
                             // disappears while the exit web log is written.
                             WindowState = System.Windows.WindowState.Minimized;
                             ShowInTaskbar = false;
-                            LogHelper.GetInstance().WriteWebLog(UserOperation.OneClickRepairTool_Exit);
+                            LogHelper.GetInstance().WriteWebLog(UserOperation.USER_OPERATION_EXIT);
                             // Environment.Exit ends the process at once, skipping the normal WPF
                             // shutdown.
                             Environment.Exit(0);

@@ -1,5 +1,4 @@
 using System.Windows;
-using TunesCare.CustomControl;
 using Peldabex.UI.Command;
 using System.Windows.Controls;
 using Peldabex.UI.Controls;

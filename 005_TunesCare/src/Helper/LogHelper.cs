@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using Peldabex.Util;
 using TunesCare.Managers;
 using WebLogWrapper;
 
@@ -33,21 +35,41 @@ namespace TunesCare.Helper
 
         public void WriteWebLog(UserOperation op)
         {
-            // Activity_ID is always zero and Reg_Email always empty here.
-            WebLogInfo infoObj = new WebLogInfo
+            // The register name is always empty here.
+            LogInfo infoObj = new LogInfo
             {
-                Activity_ID = 0,
-                Language_ID = (int)LanguageHelper.GetInstance().GetCurrentLCID(),
-                OP_ID = (int)op,
-                Product_ID = Convert.ToInt32(ConfigManager.GetInstance().AppConfig.ProductID),
-                Reg_Email = "",
-                Site_ID = Convert.ToInt32(ConfigManager.GetInstance().AppConfig.SiteID),
-                Version = ConfigManager.GetInstance().AppConfig.Version,
-                Version_ID = Convert.ToInt32(ConfigManager.GetInstance().AppConfig.VersionID)
+                Opcode = (int)op,
+                LanguageID = (int)LanguageHelper.GetInstance().GetCurrentLCID(),
+                ProductID = ConfigManager.GetInstance().AppConfig.VersionInfo.ProductID,
+                SiteID = ConfigManager.GetInstance().AppConfig.SiteInfo.SiteID,
+                Version = ConfigManager.GetInstance().AppConfig.VersionInfo.Version,
+                RegisterName = ""
             };
-            // Convert.ToInt32 above throws on non-numeric ProductID, SiteID or VersionID text, so
-            // no entry is sent in that case.
             CWebLogWrapper.getInstance().AddUserLog(infoObj);
+        }
+
+        public void WriteInfo(string message)
+        {
+            WriteLine("INFO", message);
+        }
+
+        public void WriteError(string message, Exception ex)
+        {
+            WriteLine("ERROR", message + Environment.NewLine + ex);
+        }
+
+        /// <summary>
+        /// Appends a dated line to Log/TunesCare.log beside the program.
+        /// </summary>
+        private void WriteLine(string level, string message)
+        {
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
+            lock (_lock)
+            {
+                Directory.CreateDirectory(folder);
+                File.AppendAllText(Path.Combine(folder, "TunesCare.log"),
+                    DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + level + " " + message + Environment.NewLine);
+            }
         }
 
         private static readonly object _lock = new object();

@@ -4,9 +4,7 @@ using Peldabex;
 using System.ServiceProcess;
 using Microsoft.Win32;
 using Peldabex.Util;
-using Peldabex.Controls;
 using System.Windows.Media.Animation;
-using Peldabex.Native;
 using System.Windows.Threading;
 using System.Windows.Controls;
 

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Peldabex.UI.HelpClass;
 using Peldabex.UI.Navigation;
-using TunesCare.Controls;
 using TunesCare.Helper;
 using TunesCare.Managers;
 using TunesCare.ViewModel;

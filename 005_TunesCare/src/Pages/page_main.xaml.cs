@@ -179,7 +179,7 @@ namespace TunesCare.Pages
                     // function.
                     Task.Factory.StartNew(() =>
                     {
-                    Peldabex.Util.LogHelper.GetInstance().WriteWebLog(WebLogWrapper.UserOperation.UO_UseFixItunesFunction);
+                    LogHelper.GetInstance().WriteWebLog(UserOperation.USER_OPERATION_DELETE_ITUNESCDB);
                         DeviceManager.GetInstance().UpdateCDBFile();
 
                         // A fixed 5 s pause follows UpdateCDBFile. Success is shown only if the

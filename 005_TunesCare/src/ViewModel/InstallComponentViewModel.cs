@@ -169,7 +169,7 @@ namespace TunesCare.ViewModel
             downloadedFileSizeTimer.Interval = new TimeSpan(0, 0, 0, 1);
             downloadedFileSizeTimer.Tick += DownloadedFileSizeTimer_Tick;
 
-            Step = IsNeedInstall() ? InstallComponentStep.Install : InstallComponentStep.Fix;
+            Step = IsNeedInstall() ? InstallComponentStep.State_Error : InstallComponentStep.State_OK;
             NetworkStatus.AvailabilityChanged += (p, q) =>
             {
                 if (q.IsAvailable && Step == InstallComponentStep.DownloadTimeOut)
@@ -177,7 +177,7 @@ namespace TunesCare.ViewModel
                     Step = InstallComponentStep.Downloading;
                     speedTimer.IsEnabled = true;
                     speedTimer.Start();                    
-                    if (TunesCareWrapper.GetDownloadState() == DwonloadStatus.DS_Pause)
+                    if (TunesCareWrapper.GetDownloadState() == DwonloadStatus.Paused)
                     {
                         TunesCareWrapper.ResumeDownloadItunes();
                     }
@@ -188,7 +188,7 @@ namespace TunesCare.ViewModel
                     Step = InstallComponentStep.DownloadTimeOut;
                     speedTimer.IsEnabled = false;
                     speedTimer.Stop();
-                    if (TunesCareWrapper.GetDownloadState() == DwonloadStatus.DS_Downloading)
+                    if (TunesCareWrapper.GetDownloadState() == DwonloadStatus.Downloading)
                     {
                         TunesCareWrapper.PauseDownloadItunes();
                     }
@@ -297,7 +297,7 @@ namespace TunesCare.ViewModel
                     speedTimer.IsEnabled = true;
                     speedTimer.Start();
 
-                    if (TunesCareWrapper.GetDownloadState() == DwonloadStatus.DS_Pause)
+                    if (TunesCareWrapper.GetDownloadState() == DwonloadStatus.Paused)
                     {
                         TunesCareWrapper.ResumeDownloadItunes();
                     }
@@ -378,7 +378,7 @@ namespace TunesCare.ViewModel
             Step = InstallComponentStep.Installing;
             Task.Factory.StartNew(() =>
             {
-                LogHelper.GetInstance().WriteWebLog(UserOperation.InstallITunes);
+                LogHelper.GetInstance().WriteWebLog(UserOperation.USER_OPERATION_INSTALL_ITUNES);
                 if (TunesCareWrapper.InstallItunes(iTunesFile, Path.Combine(
                         Path.GetDirectoryName(iTunesFile),
                         Path.GetFileNameWithoutExtension(iTunesFile)),

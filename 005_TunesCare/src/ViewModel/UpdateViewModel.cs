@@ -7,7 +7,6 @@ using Peldabex.Util;
 using Peldabex.Util.NetUtils;
 using TunesCare.Dialog;
 using TunesCare.Managers;
-using TunesCare.Properties;
 
 namespace TunesCare.ViewModel
 {
@@ -27,6 +26,7 @@ namespace TunesCare.ViewModel
             };
             helper.DownloadCompletedHandle += (p) =>
             {
+                State = UpdateStatues.DownloadComplete;
             };
             helper.DownloadProgressHandle += (g, t, s) =>
             {
@@ -119,7 +119,7 @@ namespace TunesCare.ViewModel
                         if(helper.HasNewVersion("http://updates.example/downloads/TunesCare.txt", ConfigManager.GetInstance().AppConfig.VersionInfo.Version))
                         {
                             State = UpdateStatues.HasNewVersion;
-                            NewVersionNotifyText = string.Format("TunesCare {0} is now available - you have {1}. Would you like to download it now?", helper.NewVersion, "1.0.0.0");
+                            NewVersionNotifyText = string.Format("TunesCare {0} is now available - you have {1}. Would you like to download it now?", helper.NewVersion, ConfigManager.GetInstance().AppConfig.VersionInfo.Version);
                         }
                         else
                         {

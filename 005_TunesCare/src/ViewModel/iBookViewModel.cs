@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Peldabex.UI;
 
 
 using System.Windows.Media.Animation;

@@ -1,0 +1,13 @@
+namespace TunesCare.ViewModel
+{
+    public enum UpdateStatues
+    {
+        Checking,
+        NoNewVersion,
+        HasNewVersion,
+        Downloading,
+        DownloadComplete,
+        CancelDownload,
+        DownloadTimeOut
+    }
+}
