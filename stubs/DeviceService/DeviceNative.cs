@@ -123,7 +123,17 @@ internal static unsafe partial class Module1
             Dictionary<int, DeviceState> seen = new Dictionary<int, DeviceState>();
             while (generation == listenGeneration)
             {
-                foreach (KeyValuePair<int, DeviceState> change in Scan(seen))
+                List<KeyValuePair<int, DeviceState>> changes;
+                try
+                {
+                    changes = Scan(seen);
+                }
+                catch (IOException)
+                {
+                    // A device folder changed while it was read: look again next round.
+                    changes = new List<KeyValuePair<int, DeviceState>>();
+                }
+                foreach (KeyValuePair<int, DeviceState> change in changes)
                 {
                     callback(change.Key, (int)change.Value);
                 }
@@ -195,7 +205,8 @@ internal static unsafe partial class Module1
         lock (devicesLock)
         {
             HashSet<int> present = new HashSet<int>();
-            foreach (string folder in Directory.GetDirectories(devicesRoot).OrderBy(f => f, StringComparer.Ordinal))
+            string[] folders = Directory.Exists(devicesRoot) ? Directory.GetDirectories(devicesRoot) : new string[0];
+            foreach (string folder in folders.OrderBy(f => f, StringComparer.Ordinal))
             {
                 string name = Path.GetFileName(folder);
                 if (!devices.TryGetValue(name, out Device device))

@@ -38,6 +38,16 @@ namespace TunesCare.Tests
             return folder;
         }
 
+        /// <summary>
+        /// Replaces a device's device.ini in one step, so the stand-in never reads half of it.
+        /// </summary>
+        public static void SetIni(string folder, params string[] iniLines)
+        {
+            string made = Path.Combine(folder, "device.new");
+            File.WriteAllLines(made, iniLines);
+            File.Move(made, Path.Combine(folder, "device.ini"), true);
+        }
+
         public static T Next<T>(BlockingCollection<T> events)
         {
             Assert.True(events.TryTake(out T item, TimeSpan.FromSeconds(10)), "no event came");

@@ -74,6 +74,7 @@ namespace TunesCare.Tests
                 helper.DownloadProgressHandle += (got, total, speed) => started.Set();
                 helper.DownloadCompletedHandle += file => done.Set();
 
+                server.Gate.Reset();
                 helper.BeginDownload();
                 Assert.True(started.Wait(20000));
                 helper.Pause();
@@ -82,6 +83,7 @@ namespace TunesCare.Tests
                 Assert.Equal(DownloadStatus.Paused, helper.Status);
                 Assert.InRange(kept, 1, content.Length - 1);
 
+                server.Gate.Set();
                 helper.Resume();
 
                 Assert.True(done.Wait(20000));

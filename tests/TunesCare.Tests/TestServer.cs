@@ -8,8 +8,9 @@ using System.Threading.Tasks;
 namespace TunesCare.Tests
 {
     /// <summary>
-    /// A small HTTP server on 127.0.0.1 for the download tests: serves fixed text and a file,
-    /// honours "Range: bytes=N-", and sends the file slowly so that a download can be paused.
+    /// A small HTTP server on 127.0.0.1 for the download tests: serves fixed text and a file and
+    /// honours "Range: bytes=N-"; while Gate is reset it holds back the second half of a file, so
+    /// that a download can be paused in the middle.
     /// </summary>
     public sealed class TestServer : IDisposable
     {
@@ -27,6 +28,8 @@ namespace TunesCare.Tests
         public string Prefix { get; }
 
         public List<string> Ranges { get; } = new List<string>();
+
+        public ManualResetEventSlim Gate { get; } = new ManualResetEventSlim(true);
 
         public static int FreePort()
         {
@@ -96,9 +99,12 @@ namespace TunesCare.Tests
                 response.ContentLength64 = content.Length - from;
                 for (int i = from; i < content.Length; i += 8192)
                 {
+                    if (i >= content.Length / 2)
+                    {
+                        Gate.Wait();
+                    }
                     response.OutputStream.Write(content, i, Math.Min(8192, content.Length - i));
                     response.OutputStream.Flush();
-                    Thread.Sleep(10);
                 }
                 response.Close();
             }

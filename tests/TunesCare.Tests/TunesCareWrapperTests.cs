@@ -40,6 +40,7 @@ namespace TunesCare.Tests
                 Environment.SetEnvironmentVariable("ITUNES_DOWNLOAD_URL", server.Add("iTunesSetup.exe", content));
                 ManualResetEventSlim started = new ManualResetEventSlim();
 
+                server.Gate.Reset();
                 Task<int> download = Task.Run(() => TunesCareWrapper.DownloadItunes(file, (got, total) => started.Set()));
                 Assert.True(started.Wait(20000));
                 TunesCareWrapper.PauseDownloadItunes();
@@ -47,6 +48,7 @@ namespace TunesCare.Tests
                 Assert.Equal(DwonloadStatus.Paused, TunesCareWrapper.GetDownloadState());
                 Assert.False(download.Wait(300));
 
+                server.Gate.Set();
                 TunesCareWrapper.ResumeDownloadItunes();
 
                 Assert.True(download.Wait(20000));
