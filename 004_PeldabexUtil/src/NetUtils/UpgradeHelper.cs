@@ -180,7 +180,6 @@ namespace Peldabex.Util.NetUtils
                             while ((read = await body.ReadAsync(buffer, 0, buffer.Length, token)) > 0)
                             {
                                 file.Write(buffer, 0, read);
-                                file.Flush();
                                 got += read;
                                 DownloadProgressHandle?.Invoke(got, total, (got - start) / Math.Max(watch.Elapsed.TotalSeconds, 0.001));
                             }
