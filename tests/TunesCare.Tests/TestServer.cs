@@ -10,7 +10,8 @@ namespace TunesCare.Tests
     /// <summary>
     /// A small HTTP server on 127.0.0.1 for the download tests: serves fixed text and a file and
     /// honours "Range: bytes=N-"; while Gate is reset it holds back the second half of a file, so
-    /// that a download can be paused in the middle.
+    /// that a download can be paused in the middle; with BreakOff it drops the connection there,
+    /// and with NoLength it sends no length.
     /// </summary>
     public sealed class TestServer : IDisposable
     {
@@ -30,6 +31,10 @@ namespace TunesCare.Tests
         public List<string> Ranges { get; } = new List<string>();
 
         public ManualResetEventSlim Gate { get; } = new ManualResetEventSlim(true);
+
+        public bool BreakOff { get; set; }
+
+        public bool NoLength { get; set; }
 
         public static int FreePort()
         {
@@ -96,12 +101,24 @@ namespace TunesCare.Tests
                     response.StatusCode = 206;
                     response.AddHeader("Content-Range", $"bytes {from}-{content.Length - 1}/{content.Length}");
                 }
-                response.ContentLength64 = content.Length - from;
+                if (NoLength)
+                {
+                    response.SendChunked = true;
+                }
+                else
+                {
+                    response.ContentLength64 = content.Length - from;
+                }
                 for (int i = from; i < content.Length; i += 8192)
                 {
                     if (i >= content.Length / 2)
                     {
                         Gate.Wait();
+                        if (BreakOff)
+                        {
+                            response.Abort();
+                            return;
+                        }
                     }
                     response.OutputStream.Write(content, i, Math.Min(8192, content.Length - i));
                     response.OutputStream.Flush();

@@ -9,23 +9,33 @@ namespace TunesCare.Tests
 {
     public class TunesCareWrapperTests
     {
-        [Fact]
-        public void DownloadItunes_WritesTheServedBytesAndReportsProgress()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DownloadItunes_CallsWithGotEqualToTotalOnTheWholeClosedFile(bool noLength)
         {
             byte[] content = TestServer.Bytes(120000);
             string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            using (TestServer server = new TestServer())
+            using (TestServer server = new TestServer { NoLength = noLength })
             {
                 Environment.SetEnvironmentVariable("ITUNES_DOWNLOAD_URL", server.Add("iTunesSetup.exe", content));
-                long lastGot = 0, lastTotal = 0;
+                byte[] atThatCall = null;
 
-                int result = TunesCareWrapper.DownloadItunes(file, (got, total) => { lastGot = got; lastTotal = total; });
+                int result = TunesCareWrapper.DownloadItunes(file, (got, total) =>
+                {
+                    if (got == total)
+                    {
+                        using (FileStream whole = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
+                        {
+                            atThatCall = new byte[whole.Length];
+                            whole.ReadExactly(atThatCall);
+                        }
+                    }
+                });
 
                 Assert.Equal(0, result);
                 Assert.Equal(DwonloadStatus.Complete, TunesCareWrapper.GetDownloadState());
-                Assert.Equal(content.Length, lastGot);
-                Assert.Equal(content.Length, lastTotal);
-                Assert.Equal(content, File.ReadAllBytes(file));
+                Assert.Equal(content, atThatCall);
             }
             File.Delete(file);
         }
@@ -53,6 +63,28 @@ namespace TunesCare.Tests
 
                 Assert.True(download.Wait(20000));
                 Assert.Equal(0, download.Result);
+                Assert.Equal(content, File.ReadAllBytes(file));
+            }
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void DownloadItunes_BrokenOff_ReportsPausedAndResumesToTheWholeFile()
+        {
+            byte[] content = TestServer.Bytes(300000);
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            using (TestServer server = new TestServer { BreakOff = true })
+            {
+                Environment.SetEnvironmentVariable("ITUNES_DOWNLOAD_URL", server.Add("iTunesSetup.exe", content));
+                ManualResetEventSlim whole = new ManualResetEventSlim();
+
+                Assert.NotEqual(0, TunesCareWrapper.DownloadItunes(file, (got, total) => { if (got == total) whole.Set(); }));
+                Assert.Equal(DwonloadStatus.Paused, TunesCareWrapper.GetDownloadState());
+
+                server.BreakOff = false;
+                TunesCareWrapper.ResumeDownloadItunes();
+
+                Assert.True(whole.Wait(20000));
                 Assert.Equal(content, File.ReadAllBytes(file));
             }
             File.Delete(file);

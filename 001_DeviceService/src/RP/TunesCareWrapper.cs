@@ -29,16 +29,29 @@ namespace TunesCareDLL
 
         /// <summary>
         /// Downloads into file, going on from what it already holds, and returns once complete
-        /// (0) or failed (non-zero); while paused it waits.
+        /// (0) or failed (non-zero); while paused it waits. A download still running is paused
+        /// first. The call with got == total comes once the file is whole and closed.
         /// </summary>
         public static int DownloadItunes(string file, ProgressCallBack callBack)
         {
+            PauseDownloadItunes();
             UpgradeHelper helper = new UpgradeHelper(DownloadUrl);
             helper.FileName = file;
             ManualResetEventSlim finished = new ManualResetEventSlim();
-            helper.DownloadProgressHandle += (got, total, speed) => callBack(got, total);
+            helper.DownloadProgressHandle += (got, total, speed) =>
+            {
+                if (got != total)
+                {
+                    callBack(got, total);
+                }
+            };
             helper.StatusChangedHandle += status =>
             {
+                if (status == DownloadStatus.Completed)
+                {
+                    long length = new FileInfo(file).Length;
+                    callBack(length, length);
+                }
                 if (status == DownloadStatus.Completed || status == DownloadStatus.Error || status == DownloadStatus.Stopped)
                 {
                     finished.Set();
@@ -58,6 +71,9 @@ namespace TunesCareDLL
             downloader?.Pause();
         }
 
+        /// <summary>
+        /// Goes on from what the file holds, also after a download that ended in an error.
+        /// </summary>
         public static void ResumeDownloadItunes()
         {
             downloader?.Resume();
@@ -70,6 +86,7 @@ namespace TunesCareDLL
                 case DownloadStatus.Downloading:
                     return DwonloadStatus.Downloading;
                 case DownloadStatus.Paused:
+                case DownloadStatus.Error:
                     return DwonloadStatus.Paused;
                 case DownloadStatus.Completed:
                     return DwonloadStatus.Complete;

@@ -177,6 +177,7 @@ namespace TunesCare.ViewModel
                     Step = InstallComponentStep.Downloading;
                     speedTimer.IsEnabled = true;
                     speedTimer.Start();                    
+                    downloadedFileSizeTimer.Start();
                     if (TunesCareWrapper.GetDownloadState() == DwonloadStatus.Paused)
                     {
                         TunesCareWrapper.ResumeDownloadItunes();
@@ -296,6 +297,7 @@ namespace TunesCare.ViewModel
                     }
                     speedTimer.IsEnabled = true;
                     speedTimer.Start();
+                    downloadedFileSizeTimer.Start();
 
                     if (TunesCareWrapper.GetDownloadState() == DwonloadStatus.Paused)
                     {
