@@ -19,7 +19,10 @@ namespace Peldabex.Util
             {
                 return string.Empty;
             }
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(AppPathKey))
+            // A 32-bit process reads the 64-bit view, where the 64-bit iTunes registers.
+            RegistryView view = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Default;
+            using (RegistryKey machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view))
+            using (RegistryKey key = machine.OpenSubKey(AppPathKey))
             {
                 string path = key?.GetValue(null) as string;
                 return path != null && File.Exists(path) ? path : string.Empty;
