@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -8,13 +9,15 @@ namespace Peldabex.UI.Controls
 {
     /// <summary>
     /// Shows the page (a UserControl) whose relative pack URI is Source, and moves to the page
-    /// that LinkCommands.NavigateLink names.
+    /// that LinkCommands.NavigateLink names. A page is made once a URI and shown again after.
     /// </summary>
     public class PeldabexFrame : ContentControl
     {
         public static readonly DependencyProperty SourceProperty = DependencyProperty.Register(
             "Source", typeof(Uri), typeof(PeldabexFrame),
             new PropertyMetadata(null, (d, e) => ((PeldabexFrame)d).Navigate((Uri)e.NewValue)));
+
+        private readonly Dictionary<Uri, object> pages = new Dictionary<Uri, object>();
 
         public PeldabexFrame()
         {
@@ -34,7 +37,11 @@ namespace Peldabex.UI.Controls
 
         private void Navigate(Uri source)
         {
-            Content = source == null ? null : Application.LoadComponent(source);
+            if (source != null && !pages.ContainsKey(source))
+            {
+                pages[source] = Application.LoadComponent(source);
+            }
+            Content = source == null ? null : pages[source];
             Navigated?.Invoke(this, new NavigationEventArgs(source));
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using Peldabex.UI.Controls;
 using TunesCare.ViewModel;
@@ -18,6 +19,19 @@ namespace TunesCare.Dialog
         private void btn_close_Click(object sender, RoutedEventArgs e)
         {
             Close();
+        }
+
+        /// <summary>
+        /// Closed, also by its window button, while its download runs or is paused, the dialog
+        /// stops it as Cancel does.
+        /// </summary>
+        private void UpdateDialog_Closed(object sender, EventArgs e)
+        {
+            UpdateViewModel update = ViewModelLocator.GetInstance().Update;
+            if (update.State == UpdateStatues.Downloading || update.State == UpdateStatues.CancelDownload)
+            {
+                update.StopDownloadCommand.Execute(null);
+            }
         }
     }
 }
