@@ -73,6 +73,8 @@ namespace DeviceServiceCpp
         public long TotalDiskCapacity;
         public long TotalDataCapacity;
         public long TotalDataAvailable;
+        public long TotalSystemCapacity;
+        public long TotalSystemAvailable;
         public int BatteryIsCharging;
         public long ECID;
     }

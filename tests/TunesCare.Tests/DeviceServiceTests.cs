@@ -22,7 +22,7 @@ namespace TunesCare.Tests
         {
             using (DeviceFolder devices = new DeviceFolder())
             {
-                devices.Add("a", "DeviceName=Anna's iPhone", "ProductType=iPhone10,3");
+                devices.Add("a", "DeviceName=Anna's iPhone", "ProductType=iPhone10,3", "TotalDataAvailable=1000", "TotalSystemCapacity=4000", "TotalSystemAvailable=3000");
                 string second = devices.Add("b", "DeviceName=Ben's iPad", "ProductType=iPad7,5", "Mode=ENUM_DEVICE_STATE_NOT_TRUST");
                 BlockingCollection<DeviceModeChangedArgs> events = new BlockingCollection<DeviceModeChangedArgs>();
                 DeviceServiceReiBoot service = Connect(events);
@@ -32,6 +32,8 @@ namespace TunesCare.Tests
                 Assert.Equal(DeviceState.ENUM_DEVICE_STATE_NORMAL, first.Mode);
                 Assert.Equal("Anna's iPhone", first.Device.DeviceName);
                 Assert.Equal("iPhone10,3", first.Device.ProductType);
+                Assert.Equal(4000, first.Device.TotalSystemCapacity);
+                Assert.Equal(3000, first.Device.TotalSystemAvailable);
                 DeviceModeChangedArgs next = DeviceFolder.Next(events);
                 Assert.Equal(2, (int)next.DeviceHandle);
                 Assert.Equal(DeviceState.ENUM_DEVICE_STATE_NOT_TRUST, next.Mode);
@@ -93,8 +95,9 @@ namespace TunesCare.Tests
         }
 
         [Fact]
-        public void Init_FailsWithoutTheDevicesFolder()
+        public void UnknownServiceName_GivesNull_AndInitFailsWithoutTheDevicesFolder()
         {
+            Assert.Null(new DeviceServiceFactory().GetInstance("DeviceServiceReiBoot"));
             Environment.SetEnvironmentVariable("DEVICESERVICE_DEVICES", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
 
             IDeviceService service = new DeviceServiceFactory().GetInstance("DeviceServiceCpp.DeviceServiceReiBoot");

@@ -5,6 +5,7 @@ using System.IO;
 using Peldabex.Util;
 using TunesCare.Helper;
 using TunesCare.Managers;
+using WebLogWrapper;
 using Xunit;
 
 namespace TunesCare.Tests
@@ -115,6 +116,17 @@ namespace TunesCare.Tests
                 "10202\t21\t" + language + "\t101\t1.0.0.0\t"
             }, File.ReadAllLines(file));
             File.Delete(file);
+        }
+
+        [Fact]
+        public void WebLogWrapper_DisposedTwice_ReleasesTheNativeLogOnce()
+        {
+            CWebLogWrapper webLog = (CWebLogWrapper)Activator.CreateInstance(typeof(CWebLogWrapper), true);
+
+            webLog.Dispose();
+            webLog.Dispose();
+
+            Assert.False(webLog.IsInit());
         }
     }
 }

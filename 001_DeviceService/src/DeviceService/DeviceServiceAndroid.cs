@@ -248,9 +248,9 @@ namespace DeviceService
         }
 
         /// <summary>
-        /// Parses only the first three characters with invariant culture, for example "8.1.0" gives
-        /// 8.1 and "10.0" gives 10 from "10.". Strings shorter than three characters, such as "9",
-        /// and unparsable text fall back to 5. A null device info returns 0.
+        /// Parses at most the first three characters with invariant culture, for example "8.1.0"
+        /// gives 8.1, "10.0" gives 10 from "10." and "9" gives 9. Empty and unparsable text fall
+        /// back to 5. A null device info returns 0.
         /// </summary>
         public double GetAndroidSysVersion()
         {
@@ -260,9 +260,9 @@ namespace DeviceService
             if (m_currentDeviceInfo != null)
             {
                 strSvrVersion = m_currentDeviceInfo.SysVersion;
-                if (strSvrVersion != null && strSvrVersion.Length >= 3)
+                if (!string.IsNullOrEmpty(strSvrVersion))
                 {
-                    substrSvrVersion = strSvrVersion.Substring(0, 3);
+                    substrSvrVersion = strSvrVersion.Substring(0, Math.Min(3, strSvrVersion.Length));
                     bool bRet = false;
                     double ds = 0;
                     bRet = double.TryParse(substrSvrVersion, NumberStyles.Float, CultureInfo.InvariantCulture, out ds);

@@ -96,9 +96,7 @@ namespace DeviceService
             {
                 string _chatContent;
                 
-                // An unsigned count is never negative, so this branch is always taken and entry 0
-                // is read even from an empty thread.
-                if (m_MessageInfo.GetContextsCount() >= 0u)
+                if (m_MessageInfo.GetContextsCount() > 0u)
                 {
                     _chatContent = m_MessageInfo.GetMsgContext(0);
                     return _chatContent;

@@ -557,9 +557,7 @@ namespace DeviceServiceCpp
         { 
 		    get
             { 
-                // This reads TotalDataAvailable, not a separate system field, so it always equals
-                // TotalDataAvailable.
-                return (this.m_pDeviceInfo != null ? this.m_pDeviceInfo->TotalDataAvailable: 0L);
+                return (this.m_pDeviceInfo != null ? this.m_pDeviceInfo->TotalSystemAvailable: 0L);
 		    } 
 	    }
 
@@ -567,9 +565,7 @@ namespace DeviceServiceCpp
         { 
 		    get
             { 
-                // This also reads TotalDataAvailable, so it returns the same value as the two
-                // properties above.
-                return (this.m_pDeviceInfo != null ? this.m_pDeviceInfo->TotalDataAvailable : 0L);
+                return (this.m_pDeviceInfo != null ? this.m_pDeviceInfo->TotalSystemCapacity : 0L);
 		    }
 	    }
 

@@ -18,10 +18,9 @@ namespace DeviceServiceCpp
             try
             {
                 // Type.GetType needs a name it can resolve, normally namespace-qualified, such as
-                // DeviceServiceCpp.DeviceServiceReiBoot. A name it cannot resolve gives null, and
-                // CreateInstance then throws ArgumentNullException, which this catch does not
-                // handle.
-                return (IDeviceService)Activator.CreateInstance(Type.GetType(serviceName));
+                // DeviceServiceCpp.DeviceServiceReiBoot. A name it cannot resolve throws
+                // TypeLoadException, caught below.
+                return (IDeviceService)Activator.CreateInstance(Type.GetType(serviceName, true));
             }
             catch (TypeLoadException e)
             {

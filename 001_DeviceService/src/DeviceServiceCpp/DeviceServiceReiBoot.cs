@@ -75,10 +75,7 @@ namespace DeviceServiceCpp
         /// </summary>
         public virtual int IntoRecovery()
         {
-            // The native result is not passed on, so this always returns 0 whether or not the
-            // device entered recovery.
-            Module1.intorecovery(this.m_currentDeviceHandle);
-            return 0;
+            return Module1.intorecovery(this.m_currentDeviceHandle);
         }
 
         /// <summary>
@@ -86,9 +83,7 @@ namespace DeviceServiceCpp
         /// </summary>
         public virtual int OutRecovery()
         {
-            // As with IntoRecovery, this always returns 0 regardless of the native outcome.
-            Module1.outrecovery(this.m_currentDeviceHandle);
-            return 0;
+            return Module1.outrecovery(this.m_currentDeviceHandle);
         }
 
         /// <summary>

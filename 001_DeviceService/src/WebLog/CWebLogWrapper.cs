@@ -98,6 +98,8 @@ namespace WebLogWrapper
                {
 
                        Module1.DestroyExportObj(webLog);
+                       m_pWebLog = null;
+                       m_initFlag = false;
 
                  }
 
