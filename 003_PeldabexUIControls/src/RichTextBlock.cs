@@ -42,6 +42,8 @@ namespace Peldabex.UI.Controls
         {
             //Decoration Text List
             originalRichText = new List<RichText>();
+            // Each block gets its own collection; the metadata default would be shared by all.
+            this.RichTexts = new RichTextCollection();
 
             this.RichTexts.CollectionChanged -= RichTexts_CollectionChanged;
             this.RichTexts.CollectionChanged += RichTexts_CollectionChanged;
@@ -166,9 +168,10 @@ namespace Peldabex.UI.Controls
             rt1.EndInit();
 
             ++i;
-            //replace with '^' chars, they won't shift any word, so we do not need to worry about number of text.
+            //replace this occurrence with '^' chars, they won't shift any word, so we do not need to worry about number of text.
             if (i != j && sp == " ")
             {
+                originalTxt = originalTxt.Remove(rt1.StartIndex, sp.Length).Insert(rt1.StartIndex, new string('^', sp.Length));
                 return rt1;
             }
             else if (i == j)
@@ -178,7 +181,7 @@ namespace Peldabex.UI.Controls
             }
             else
             {
-                originalTxt = originalTxt.Replace(sp, new string('^', sp.Length));
+                originalTxt = originalTxt.Remove(rt1.StartIndex, sp.Length).Insert(rt1.StartIndex, new string('^', sp.Length));
             }
 
             return rt1;
