@@ -39,14 +39,18 @@ namespace TunesCare
 
         protected override void OnStartup(StartupEventArgs e)
         {
-            // When another copy is already running, it is handed to HandleRunningInstance if there
-            // are no arguments and is otherwise asked to close. Start-up always continues in this
-            // process either way.
+            // When another copy is already running, it is handed to HandleRunningInstance and this
+            // process ends if there are no arguments; otherwise it is asked to close and start-up
+            // continues in this process.
             Process instance = Peldabex.Util.MultProcessUtil.RunningInstance();
             if (null != instance)
             {
                 if (e.Args.Length == 0)
+                {
                     Peldabex.Util.MultProcessUtil.HandleRunningInstance(instance);
+                    // Ends before the StartupUri window is made or anything is started.
+                    Environment.Exit(0);
+                }
                 else
                 {
                     // CloseMainWindow only posts a close request and Dispose only frees the
@@ -73,10 +77,17 @@ namespace TunesCare
             proc.StartInfo = new System.Diagnostics.ProcessStartInfo(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AppleDriver", "InstallDriver.exe"));
             proc.StartInfo.CreateNoWindow = true;
             // CreateNoWindow only takes effect when UseShellExecute is false, and a missing exe
-            // then throws from Start.
+            // then throws from Start; that is logged and start-up goes on.
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            proc.Start();
+            try
+            {
+                proc.Start();
+            }
+            catch (System.ComponentModel.Win32Exception ex)
+            {
+                LogHelper.GetInstance().WriteError(ex.Message, ex);
+            }
 
             ///-----------------------------------------------------------------------------
             /// 添加启动web log

@@ -65,6 +65,7 @@ namespace TunesCare.Behaviours
         {
             base.OnDetaching();
             base.AssociatedObject.RemoveHandler(Button.ClickEvent, new RoutedEventHandler(AssociatedObject_Click));
+            base.AssociatedObject.RemoveHandler(Button.MouseRightButtonDownEvent, new RoutedEventHandler(AssociatedObject_MouseRightButtonDownEvent));
         }
 
 

@@ -142,7 +142,11 @@ namespace TunesCare.Dialog
             {
                 popupContentEmpty.IsOpen = false;
             }
-            this.DragMove();
+            // DragMove works only while the left button is down.
+            if (e.LeftButton == MouseButtonState.Pressed)
+            {
+                this.DragMove();
+            }
         }
 
 
@@ -178,19 +182,19 @@ namespace TunesCare.Dialog
             // marshal any UI work.
             Task.Factory.StartNew(new Action(() =>
                 {
-                    // Each string is pinned so its UTF-8 bytes keep a fixed address while native
-                    // code reads them. Every handle is freed in the finally block only after the
-                    // call returns.
-                    GCHandle gcHandle = GCHandle.Alloc(Encoding.UTF8.GetBytes("TunesCare"), GCHandleType.Pinned);
+                    // Each string is pinned so its NUL-terminated UTF-8 bytes keep a fixed address
+                    // while native code reads them. Every handle is freed in the finally block only
+                    // after the call returns.
+                    GCHandle gcHandle = GCHandle.Alloc(Encoding.UTF8.GetBytes("TunesCare\0"), GCHandleType.Pinned);
                     IntPtr codeCate = gcHandle.AddrOfPinnedObject();
 
                     //Content
-                    GCHandle gcHandle2 = GCHandle.Alloc(Encoding.UTF8.GetBytes(info.Content), GCHandleType.Pinned);
+                    GCHandle gcHandle2 = GCHandle.Alloc(Encoding.UTF8.GetBytes(info.Content + "\0"), GCHandleType.Pinned);
                     IntPtr content = gcHandle2.AddrOfPinnedObject();
 
                     //Email
                     GCHandle gcHandle3 = GCHandle.Alloc(
-                        Encoding.UTF8.GetBytes(info.ReportEmail), GCHandleType.Pinned);
+                        Encoding.UTF8.GetBytes(info.ReportEmail + "\0"), GCHandleType.Pinned);
                     IntPtr email = gcHandle3.AddrOfPinnedObject();
 
                     try

@@ -59,7 +59,7 @@ namespace TunesCare.Dialog
         /// </summary>
         public static MessageDialogResult Show(Window owner, MessageDialogType dialogType, string text)
         {
-            s_MessageBox = new MessageDialog();
+            MessageDialog dialog = s_MessageBox = new MessageDialog();
             s_MessageBox.MessageBoxType = dialogType;
             s_MessageBox.Text = text;
 
@@ -80,7 +80,8 @@ namespace TunesCare.Dialog
             
             s_MessageBox.ShowDialog();
 
-            return s_MessageBox.MessageBoxResult;
+            // The static field may hold a dialog opened meanwhile; this one's result is returned.
+            return dialog.MessageBoxResult;
         }
 
         /// <summary>
@@ -111,7 +112,7 @@ namespace TunesCare.Dialog
             s_MessageBox.ShowDialog();
 
 
-            return s_MessageBox.MessageBoxResult;
+            return dialog.MessageBoxResult;
         }
         /// <summary>
         /// With isMode false the window opens modeless and this returns at once, normally with
@@ -149,7 +150,7 @@ namespace TunesCare.Dialog
             }
 
 
-            return s_MessageBox.MessageBoxResult;
+            return dialog.MessageBoxResult;
         }
 
         /// <summary>

@@ -44,10 +44,18 @@ namespace TunesCare.Helper
                     if (control.Status == ServiceControllerStatus.Stopped || control.Status == ServiceControllerStatus.Paused)
                     {
 
-                        control.Start();
+                        // A paused service is resumed; a stopped one is started.
+                        if (control.Status == ServiceControllerStatus.Paused)
+                        {
+                            control.Continue();
+                        }
+                        else
+                        {
+                            control.Start();
+                        }
 
-                        // Start does not wait, so 0 here means the start was requested, not that
-                        // the service is already running.
+                        // Neither waits, so 0 here means the start was requested, not that the
+                        // service is already running.
                         return 0;
                     }
                     else if (control.Status == ServiceControllerStatus.Running)

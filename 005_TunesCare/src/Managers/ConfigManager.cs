@@ -149,9 +149,9 @@ namespace TunesCare.Managers
 
 		public void ReadConfig(string configName)
 		{
-			// Opens for ReadWrite, so a read-only file fails here. A missing file throws
+			// Opens for reading only, so a read-only file is read too. A missing file throws
 			// FileNotFoundException.
-			using (FileStream fs = new FileStream(configName, FileMode.Open, FileAccess.ReadWrite))
+			using (FileStream fs = new FileStream(configName, FileMode.Open, FileAccess.Read))
 			using (XmlReader reader = XmlReader.Create(fs, new XmlReaderSettings() { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
 			{
 				XmlSerializer xml = new XmlSerializer(typeof(ConfigInfo));

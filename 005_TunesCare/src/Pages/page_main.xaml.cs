@@ -89,6 +89,9 @@ namespace TunesCare.Pages
                         trustDialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                     }
                     trustDialog.ShowDialog();
+                    // ShowDialog returns once the dialog is closed, and a closed window cannot be
+                    // shown again.
+                    trustDialog = null;
                 }
                 if (e.State == DeviceService.DeviceState.None)
                 {
@@ -130,8 +133,7 @@ namespace TunesCare.Pages
                     }
                     this.tb_FixiTunesLib.ContentTemplate = (DataTemplate)this.tb_FixiTunesLib.TryFindResource("connectTemplate");
                     this.btn_fix_iTunes_lib.IsEnabled = true;
-                    // Only an active dialog is closed here; otherwise the reference is kept.
-                    if (trustDialog != null && trustDialog.IsActive)
+                    if (trustDialog != null)
                     {
                         trustDialog.Close();
                         trustDialog = null;

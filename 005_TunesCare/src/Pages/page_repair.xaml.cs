@@ -154,6 +154,8 @@ namespace TunesCare.Pages
                     }
                     (sender as TextBlock).Text = string.Format(LanguageHelper.GetInstance().GetString("page_repair_restart"), second--);
                 };
+            // Leaving the view stops this countdown; showing it again starts a new one.
+            (sender as TextBlock).Unloaded += (p, q) => timer.Stop();
             timer.IsEnabled = true;
             timer.Start();
         }

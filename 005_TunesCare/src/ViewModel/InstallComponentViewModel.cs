@@ -80,7 +80,10 @@ namespace TunesCare.ViewModel
             set
             {
                 downloadedFileSize = value;
-                downloadSizeList.Add(value);
+                lock (downloadSizeList)
+                {
+                    downloadSizeList.Add(value);
+                }
                 RaisePropertyChanged("DownloadedFileSize");
             }
         }
@@ -99,6 +102,10 @@ namespace TunesCare.ViewModel
                 if (value == 0)
                 {
                     zeroSpeedCount ++;
+                }
+                else
+                {
+                    zeroSpeedCount = 0;
                 }
                 if (zeroSpeedCount > 20 && Step == InstallComponentStep.Downloading)
                 {
@@ -199,15 +206,21 @@ namespace TunesCare.ViewModel
 
         private void DownloadedFileSizeTimer_Tick(object sender, EventArgs e)
         {
-            downloadSizeList.Add(DownloadedFileSize);
+            lock (downloadSizeList)
+            {
+                downloadSizeList.Add(DownloadedFileSize);
+            }
         }
 
         private void SpeedTimer_Tick(object sender, EventArgs e)
         {
-            if (downloadSizeList.Count > 0)
+            lock (downloadSizeList)
             {
-                DownloadSpeed = (downloadSizeList.Last() - downloadSizeList.First()) / 2;
-                downloadSizeList.Clear();
+                if (downloadSizeList.Count > 0)
+                {
+                    DownloadSpeed = (downloadSizeList.Last() - downloadSizeList.First()) / 2;
+                    downloadSizeList.Clear();
+                }
             }
         }
         #region commands
@@ -333,6 +346,7 @@ namespace TunesCare.ViewModel
                 catch (Exception ex)
                 {
                     LogHelper.GetInstance().WriteError(ex.Message, ex);
+                    Step = InstallComponentStep.DownloadTimeOut;
                 }
             });
         }
@@ -427,7 +441,8 @@ namespace TunesCare.ViewModel
             {
                 return true;
             }
-            else if(ituneVersion.CompareTo("12.1.3.0")<0)
+            // Compared as versions, so 9.x ranks below 12.1.3.0.
+            else if(Version.TryParse(ituneVersion, out Version version) && version.CompareTo(new Version("12.1.3.0"))<0)
             {
                 return true;
             }
