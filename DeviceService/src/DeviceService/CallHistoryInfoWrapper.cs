@@ -65,8 +65,7 @@ namespace DeviceService
 
                 if (null == m_CallHistoryInfo)
                 {
-                    DateTime dt = new DateTime();
-                    _createTime = dt;
+                    _createTime = new DateTime();
                 }
                 else
                 {
@@ -129,14 +128,7 @@ namespace DeviceService
 
         public CallChunk CallHistoryInfo
         {
-            get { 
-                CallChunk _callHistoryInfo = null;
-                if (null != m_CallHistoryInfo)
-                {
-                    _callHistoryInfo = m_CallHistoryInfo;
-                }
-                return _callHistoryInfo;
-            }
+            get { return m_CallHistoryInfo; }
             // Null is ignored, so the previous chunk stays in place.
             set { 
                 if(null != value)

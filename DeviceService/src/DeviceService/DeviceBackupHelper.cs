@@ -69,9 +69,8 @@ namespace DeviceService
         {
             // The converted wide string is kept, and the folder is created, so setting a path also
             // makes it exist.
-            char* fromStringHandleToUnicode = Module1.FromStringHandleToUnicode(bakupPath);
-            m_backupPath = fromStringHandleToUnicode;
-            Module1.CreateDirectoryW(fromStringHandleToUnicode, 0);
+            m_backupPath = Module1.FromStringHandleToUnicode(bakupPath);
+            Module1.CreateDirectoryW(m_backupPath, 0);
         }
 
         public void StopBackup()

@@ -67,39 +67,31 @@ namespace DeviceService
 
         public virtual int GetInitResult()
         {
-            int iRet = 0;
-
-            return iRet;
+            return 0;
         }
 
         // 链接设备
         public virtual int ConnectDevice()
         {
-            int iRet;
-            System.Threading.CancellationToken ct;
-            System.Threading.Tasks.Task task = null;
-            ct = m_connectDeviceTaskCTS.Token;
-            task = System.Threading.Tasks.Task.Factory.StartNew(ConnectDeviceThread, null, ct);
-            iRet = 1;
-            return iRet;
+            System.Threading.CancellationToken ct = m_connectDeviceTaskCTS.Token;
+            System.Threading.Tasks.Task.Factory.StartNew(ConnectDeviceThread, null, ct);
+            return 1;
         }
 
         public virtual event Peldabex.Device.DeviceModeChangedEventHander DeviceModeChangedEvent;
-        protected virtual void raise_DeviceModeChangedEvent(object value0, DeviceModeChangedEventArg value1)
+        protected virtual void raise_DeviceModeChangedEvent(object sender, DeviceModeChangedEventArg args)
         {
             // The delegate is copied to a local first so an unsubscribe between the null check and
             // the call cannot leave a null delegate to invoke.
-            Peldabex.Device.DeviceModeChangedEventHander __temp = null;
-            __temp = DeviceModeChangedEvent;
-            if (__temp != null) __temp(value0, value1);
+            Peldabex.Device.DeviceModeChangedEventHander handler = DeviceModeChangedEvent;
+            if (handler != null) handler(sender, args);
         }
 
         public virtual event Peldabex.Device.InstallApkProgressChangeEventHandle InstallApkProgressChangeEvent;
-        protected virtual void raise_InstallApkProgressChangeEvent(object value0, InstallApkProgressChangeArgs value1)
+        protected virtual void raise_InstallApkProgressChangeEvent(object sender, InstallApkProgressChangeArgs args)
         {
-            Peldabex.Device.InstallApkProgressChangeEventHandle __temp = null;
-            __temp = InstallApkProgressChangeEvent;
-            if (__temp != null) __temp(value0, value1);
+            Peldabex.Device.InstallApkProgressChangeEventHandle handler = InstallApkProgressChangeEvent;
+            if (handler != null) handler(sender, args);
         }
 
         /// <summary>
@@ -108,15 +100,9 @@ namespace DeviceService
         /// </summary>
         public void OnDeviceModeChanged(object sender, System.EventArgs arg)
         {
-            DeviceModeChangedEventArg deviceModeChangedEventArgs = null;
-            AndroidModeChangedArgs androidModeChangedArgs = null;
-            Exception exception = null;
+            AndroidModeChangedArgs androidModeChangedArgs = (AndroidModeChangedArgs)arg;
 
-            deviceModeChangedEventArgs = null;
-            exception = null;
-            androidModeChangedArgs = (AndroidModeChangedArgs)arg;
-
-            deviceModeChangedEventArgs = new DeviceModeChangedEventArg();
+            DeviceModeChangedEventArg deviceModeChangedEventArgs = new DeviceModeChangedEventArg();
 
             // The native mode integer is mapped onto DeviceState and kept as the current mode.
             m_currentMode = (DeviceState)(System.Enum.ToObject(typeof(DeviceState), androidModeChangedArgs.Mode));
@@ -125,7 +111,6 @@ namespace DeviceService
             // Device info is refreshed before it is attached, so handlers see data for the new
             // mode.
             GetDeviceInfo();
-            deviceModeChangedEventArgs.DeviceInfo = new DeviceInfoWrapper();
             // Handlers receive the shared m_currentDeviceInfo object itself.
             deviceModeChangedEventArgs.DeviceInfo = m_currentDeviceInfo;
 
@@ -137,8 +122,7 @@ namespace DeviceService
             }
             catch (Exception e)
             {
-                exception = e;
-                System.Console.WriteLine(exception.Message);
+                System.Console.WriteLine(e.Message);
             }
 
 
@@ -146,8 +130,7 @@ namespace DeviceService
 
         public void OnInstallApkProgressChanged(double progressValue)
         {
-            InstallApkProgressChangeArgs installApkProgressArgs = null;
-            installApkProgressArgs = new InstallApkProgressChangeArgs();
+            InstallApkProgressChangeArgs installApkProgressArgs = new InstallApkProgressChangeArgs();
             installApkProgressArgs.ProgressValue = progressValue;
             raise_InstallApkProgressChangeEvent(this, installApkProgressArgs);
         }
@@ -155,12 +138,10 @@ namespace DeviceService
 
         public void InstallApk()
         {
-            System.Threading.CancellationToken ct;
-            System.Threading.Tasks.Task task = null;
             // Shares the connect token, so cancelling the connect source also keeps a not yet
             // started install task from running.
-            ct = m_connectDeviceTaskCTS.Token;
-            task = System.Threading.Tasks.Task.Factory.StartNew(InstallApkThread, null, ct);
+            System.Threading.CancellationToken ct = m_connectDeviceTaskCTS.Token;
+            System.Threading.Tasks.Task.Factory.StartNew(InstallApkThread, null, ct);
         }
 
         public void RefreshDevice()
@@ -192,31 +173,30 @@ namespace DeviceService
         /// </summary>
         public unsafe void IsAuthorizationThread(object param)
         {
-            var params1 = default(AndroidModeChangedArgs);
-            params1 = new AndroidModeChangedArgs();
+            AndroidModeChangedArgs modeChangedArgs = new AndroidModeChangedArgs();
             while (true)
             {
                 if (m_androidBaseInfo->SignState != 0)
                 {
                     if (m_androidBaseInfo->IsAuthorized != 0)
                     {
-                        params1.Mode = (int)DeviceState.QuikWorkMode;
+                        modeChangedArgs.Mode = (int)DeviceState.QuikWorkMode;
                         // Reports through the shared instance rather than this object, so
                         // subscribers of the singleton get the event.
-                        GetInstance().OnDeviceModeChanged(this, params1);
+                        GetInstance().OnDeviceModeChanged(this, modeChangedArgs);
                         break;
                     }
                     else
                     {
                         System.Threading.Thread.Sleep(3000);
-                        params1.Mode = (int)DeviceState.QuikUnauthorized;
-                        GetInstance().OnDeviceModeChanged(this, params1);
+                        modeChangedArgs.Mode = (int)DeviceState.QuikUnauthorized;
+                        GetInstance().OnDeviceModeChanged(this, modeChangedArgs);
                     }
                 }
                 else
                 {
-                    params1.Mode = (int)DeviceState.QuikMode;
-                    GetInstance().OnDeviceModeChanged(this, params1);
+                    modeChangedArgs.Mode = (int)DeviceState.QuikMode;
+                    GetInstance().OnDeviceModeChanged(this, modeChangedArgs);
                     break;
                 }
                 System.Threading.Thread.Sleep(100);
@@ -229,8 +209,7 @@ namespace DeviceService
             bool result;
             if (m_androidBaseInfo != null)
             {
-                bool iRet = Module1.AnDeviceIsRoot(m_androidBaseInfo);
-                result = iRet;
+                result = Module1.AnDeviceIsRoot(m_androidBaseInfo);
             }
             else
             {
@@ -242,9 +221,7 @@ namespace DeviceService
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsInstallApk()
         {
-            bool bRet;
-            bRet = m_isInstallApk;
-            return bRet;
+            return m_isInstallApk;
         }
 
         /// <summary>
@@ -263,12 +240,10 @@ namespace DeviceService
                 if (!string.IsNullOrEmpty(strSvrVersion))
                 {
                     substrSvrVersion = strSvrVersion.Substring(0, Math.Min(3, strSvrVersion.Length));
-                    bool bRet = false;
-                    double ds = 0;
-                    bRet = double.TryParse(substrSvrVersion, NumberStyles.Float, CultureInfo.InvariantCulture, out ds);
-                    if (bRet)
+                    double parsed;
+                    if (double.TryParse(substrSvrVersion, NumberStyles.Float, CultureInfo.InvariantCulture, out parsed))
                     {
-                        dSvrVersion = ds;
+                        dSvrVersion = parsed;
                     }
                     else
                     {

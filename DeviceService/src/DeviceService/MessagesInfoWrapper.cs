@@ -28,8 +28,7 @@ namespace DeviceService
                 {
                     if (m_MessageInfo.Names.Count > 0)
                     {
-                        string _phoneName = m_MessageInfo.Names[0];
-                        result = _phoneName;
+                        result = m_MessageInfo.Names[0];
                     }
                 }
                 else
@@ -74,18 +73,13 @@ namespace DeviceService
         {
             get
             {
-                ValueType _createTime;
-
                 if (m_MessageInfo.GetContextsCount() > 0)
                 {
-                    _createTime = m_MessageInfo.GetDatetime(0);
-                    return _createTime;
+                    return m_MessageInfo.GetDatetime(0);
                 }
                 else
                 {
-                    DateTime dt = new DateTime();
-                    _createTime = dt;
-                    return _createTime;
+                    return new DateTime();
                 }
             }
         }
@@ -94,17 +88,13 @@ namespace DeviceService
         {
             get
             {
-                string _chatContent;
-                
                 if (m_MessageInfo.GetContextsCount() > 0u)
                 {
-                    _chatContent = m_MessageInfo.GetMsgContext(0);
-                    return _chatContent;
+                    return m_MessageInfo.GetMsgContext(0);
                 }
                 else
                 {
-                    _chatContent = "";
-                    return _chatContent;
+                    return "";
                 }
             }
         }
@@ -139,7 +129,6 @@ namespace DeviceService
                     int count = (int)m_MessageInfo.GetContextsCount();
                     m_contentList.Clear();
                     MessageContentWrapper _message;
-                    MessageContentWrapper _insideMessage= null;
                     for (int i = 0; i < count; i++)
                     {
                         _message = new MessageContentWrapper();
@@ -152,7 +141,6 @@ namespace DeviceService
                         {
                             _message.Port = MessagePort.ENUM_MESSAGE_PORT_RECEIVER;
                         }
-                        tagMsgContextType _contentType = m_MessageInfo.GetMsgContextType((uint)i);
                         if (m_MessageInfo.GetMsgContextType((uint)i) == tagMsgContextType.E_MSGCONTEXT_TEXT)
                         {
                             _message.Text = m_MessageInfo.GetMsgContext((uint)i);
@@ -218,14 +206,7 @@ namespace DeviceService
         /// </summary>
         public MessageChunk MessagesInfo
         {
-            get { 
-                MessageChunk _messChunk = null;
-                if (null != m_MessageInfo)
-                {
-                    _messChunk = m_MessageInfo;
-                }
-                return _messChunk;
-            }
+            get { return m_MessageInfo; }
             set { 
                 if(null != value)
                     m_MessageInfo = value;

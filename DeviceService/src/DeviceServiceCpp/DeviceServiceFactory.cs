@@ -24,10 +24,7 @@ namespace DeviceServiceCpp
             }
             catch (TypeLoadException e)
             {
-                Console.WriteLine("I dont know this kind of device,exception caught - {0}", new object[]
-				{
-					e.Message
-				});
+                Console.WriteLine("I dont know this kind of device,exception caught - {0}", e.Message);
             }
             // Reached only after a TypeLoadException, so callers must check for null.
             return null;

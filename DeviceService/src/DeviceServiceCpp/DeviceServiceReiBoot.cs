@@ -24,7 +24,7 @@ namespace DeviceServiceCpp
 
         private DeviceInfoWrapper m_currentDeviceInfo;
 
-        private DeviceModeChangedEventHander ty;
+        private DeviceModeChangedEventHander m_deviceModeChanged;
 
         #region Construction and Destruction
 
@@ -114,24 +114,24 @@ namespace DeviceServiceCpp
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.ty = (DeviceModeChangedEventHander)Delegate.Combine(this.ty, value);
+                this.m_deviceModeChanged = (DeviceModeChangedEventHander)Delegate.Combine(this.m_deviceModeChanged, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.ty = (DeviceModeChangedEventHander)Delegate.Remove(this.ty, value);
+                this.m_deviceModeChanged = (DeviceModeChangedEventHander)Delegate.Remove(this.m_deviceModeChanged, value);
             }
         }
 
         [SpecialName]
-        protected virtual void raise_DeviceModeChangedEvent(object value0, DeviceModeChangedArgs value1)
+        protected virtual void raise_DeviceModeChangedEvent(object sender, DeviceModeChangedArgs args)
         {
             // Copying the delegate to a local first keeps a concurrent remove from nulling it
             // between the check and the call.
-            DeviceModeChangedEventHander deviceModeChangedEventHander = this.ty;
+            DeviceModeChangedEventHander deviceModeChangedEventHander = this.m_deviceModeChanged;
             if (deviceModeChangedEventHander != null)
             {
-                deviceModeChangedEventHander(value0, value1);
+                deviceModeChangedEventHander(sender, args);
             }
         }
 

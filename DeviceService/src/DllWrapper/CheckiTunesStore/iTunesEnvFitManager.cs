@@ -76,11 +76,11 @@ namespace DllWrapper.CheckiTunesStore
                 handler(this,args);
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            // Native resources are released only when A_0 is true. A call with false releases
-            // nothing.
-            if (A_0)
+            // Native resources are released only when disposing is true. A call with false
+            // releases nothing.
+            if (disposing)
             {
                 ReleaseUnMangerResource();
             }
