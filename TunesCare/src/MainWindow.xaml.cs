@@ -107,7 +107,7 @@ namespace TunesCare
             e.Cancel = true;
             // The check is posted back to the UI thread so the Closing handler returns before any
             // confirmation dialog is shown.
-            Task t = Task.Factory.StartNew(() =>
+            Task.Factory.StartNew(() =>
             {
                 DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
@@ -193,10 +193,10 @@ namespace TunesCare
         private void menu_language_Click(object sender, RoutedEventArgs e)
         {
             mainFrame_PreviewMouseDown(sender, null);
-            LanguageDialog fd = new LanguageDialog();
-            fd.Owner = this;
-            fd.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            fd.ShowDialog();
+            LanguageDialog ld = new LanguageDialog();
+            ld.Owner = this;
+            ld.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            ld.ShowDialog();
         }
 
         private void MetroWindow_Closed(object sender, EventArgs e)

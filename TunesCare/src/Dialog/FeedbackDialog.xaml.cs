@@ -34,7 +34,7 @@ namespace TunesCare.Dialog
             // are found by name in the visual tree, and a null result skips that check.
             TextBox emailTextBox = VisualTreeHelper.GetChildObject<TextBox>(this, "tb_emailText");
 
-            TextBox footerTextbox = VisualTreeHelper.GetChildObject<TextBox>(this, "tb_ContentText");
+            TextBox contentTextBox = VisualTreeHelper.GetChildObject<TextBox>(this, "tb_ContentText");
             Popup popupEmailError = VisualTreeHelper.GetChildObject<Popup>(this, "popupEmailError");
             Popup popupContentEmpty = VisualTreeHelper.GetChildObject<Popup>(this, "popupContentEmpty");
             if (emailTextBox != null && popupEmailError != null)
@@ -49,10 +49,10 @@ namespace TunesCare.Dialog
                     popupEmailError.IsOpen = false;
                 }
             }
-            if (footerTextbox != null && popupContentEmpty != null)
+            if (contentTextBox != null && popupContentEmpty != null)
             {
                 // Only an empty string is rejected, so whitespace-only feedback is accepted.
-                if (string.IsNullOrEmpty(footerTextbox.Text))
+                if (string.IsNullOrEmpty(contentTextBox.Text))
                 {
                     popupContentEmpty.IsOpen = true;
                     return;
@@ -104,16 +104,16 @@ namespace TunesCare.Dialog
             ReportInfo sendReportInfo = new ReportInfo
             {
                 ReportEmail = emailTextBox.Text,
-                Content = footerTextbox.Text
+                Content = contentTextBox.Text
             };
 
-            SendReport(sendReportInfo, (b, ex) =>
+            SendReport(sendReportInfo, (succeeded, ex) =>
             {
                 // The callback arrives on the worker thread. Template swaps must run on the
                 // dispatcher.
                 DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
-                        if (b)
+                        if (succeeded)
                         {
                             content_presenter.ContentTemplate = TryFindResource("SubmitSucceedTemplate") as DataTemplate;
                         }
@@ -185,29 +185,29 @@ namespace TunesCare.Dialog
                     // Each string is pinned so its NUL-terminated UTF-8 bytes keep a fixed address
                     // while native code reads them. Every handle is freed in the finally block only
                     // after the call returns.
-                    GCHandle gcHandle = GCHandle.Alloc(Encoding.UTF8.GetBytes("TunesCare\0"), GCHandleType.Pinned);
-                    IntPtr codeCate = gcHandle.AddrOfPinnedObject();
+                    GCHandle productHandle = GCHandle.Alloc(Encoding.UTF8.GetBytes("TunesCare\0"), GCHandleType.Pinned);
+                    IntPtr productName = productHandle.AddrOfPinnedObject();
 
                     //Content
-                    GCHandle gcHandle2 = GCHandle.Alloc(Encoding.UTF8.GetBytes(info.Content + "\0"), GCHandleType.Pinned);
-                    IntPtr content = gcHandle2.AddrOfPinnedObject();
+                    GCHandle contentHandle = GCHandle.Alloc(Encoding.UTF8.GetBytes(info.Content + "\0"), GCHandleType.Pinned);
+                    IntPtr content = contentHandle.AddrOfPinnedObject();
 
                     //Email
-                    GCHandle gcHandle3 = GCHandle.Alloc(
+                    GCHandle emailHandle = GCHandle.Alloc(
                         Encoding.UTF8.GetBytes(info.ReportEmail + "\0"), GCHandleType.Pinned);
-                    IntPtr email = gcHandle3.AddrOfPinnedObject();
+                    IntPtr email = emailHandle.AddrOfPinnedObject();
 
                     try
                     {
                         //send report
-                        int re = InfoReportDll.SendInfoReport(codeCate, email, content, IntPtr.Zero);
-                        if (0 != re)
+                        int result = InfoReportDll.SendInfoReport(productName, email, content, IntPtr.Zero);
+                        if (0 != result)
                         {
-                            LogHelper.GetInstance().WriteInfo("Send Report failed! The result is " + re);
+                            LogHelper.GetInstance().WriteInfo("Send Report failed! The result is " + result);
 
                             callback.Invoke(false, null);
                         }
-                        else if (0 == re)
+                        else if (0 == result)
                         {
                             callback.Invoke(true, null);
                         }
@@ -219,17 +219,17 @@ namespace TunesCare.Dialog
                     }
                     finally
                     {
-                        if (gcHandle.IsAllocated)
+                        if (productHandle.IsAllocated)
                         {
-                            gcHandle.Free();
+                            productHandle.Free();
                         }
-                        if (gcHandle2.IsAllocated)
+                        if (contentHandle.IsAllocated)
                         {
-                            gcHandle2.Free();
+                            contentHandle.Free();
                         }
-                        if (gcHandle3.IsAllocated)
+                        if (emailHandle.IsAllocated)
                         {
-                            gcHandle3.Free();
+                            emailHandle.Free();
                         }
                     }
 

@@ -39,7 +39,7 @@ namespace TunesCare.Helper
             LogInfo infoObj = new LogInfo
             {
                 Opcode = (int)op,
-                LanguageID = (int)LanguageHelper.GetInstance().GetCurrentLCID(),
+                LanguageID = LanguageHelper.GetInstance().GetCurrentLCID(),
                 ProductID = ConfigManager.GetInstance().AppConfig.VersionInfo.ProductID,
                 SiteID = ConfigManager.GetInstance().AppConfig.SiteInfo.SiteID,
                 Version = ConfigManager.GetInstance().AppConfig.VersionInfo.Version,

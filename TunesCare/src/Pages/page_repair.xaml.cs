@@ -20,7 +20,7 @@ namespace TunesCare.Pages
         /// These dialogs are kept so the step callback can close each one once its step has passed.
         /// </summary>
         MessageDialog stopDownloadDialog;
-        MessageDialog stopDownloadDialog1;
+        MessageDialog confirmStopDownloadDialog;
         MessageDialog stopRepairDialog;
         public page_repair()
         {
@@ -28,9 +28,9 @@ namespace TunesCare.Pages
             this.DataContext = ViewModel.ViewModelLocator.GetInstance().InstallComponent;
             // DownloadFinished closes both download prompts. InstallSucceed disables Back and
             // closes the repair prompt. InstallFailed re-enables Back.
-            ViewModel.ViewModelLocator.GetInstance().InstallComponent.StepChangedCallBack += p =>
+            ViewModel.ViewModelLocator.GetInstance().InstallComponent.StepChangedCallBack += step =>
             {
-                switch (p)
+                switch (step)
                 {
                     case ViewModel.InstallComponentStep.DownloadFinished:
                         if (stopDownloadDialog != null)
@@ -38,10 +38,10 @@ namespace TunesCare.Pages
                             stopDownloadDialog.Close();
                             stopDownloadDialog = null;
                         }
-                        if (stopDownloadDialog1 != null)
+                        if (confirmStopDownloadDialog != null)
                         {
-                            stopDownloadDialog1.Close();
-                            stopDownloadDialog1 = null;
+                            confirmStopDownloadDialog.Close();
+                            confirmStopDownloadDialog = null;
                         }
                         break;
                     case ViewModel.InstallComponentStep.InstallSucceed:
@@ -108,7 +108,7 @@ namespace TunesCare.Pages
         /// </summary>
         private void btn_stop_Click(object sender, RoutedEventArgs e)
         {
-            MessageDialogResult result = MessageDialog.Show(Application.Current.MainWindow, MessageDialogType.QuestionWithOKCancelTemplate, LanguageHelper.GetInstance().GetString("messagebox_Are_you_sure_to_stop_downloading_the_drivers"), out stopDownloadDialog1);
+            MessageDialogResult result = MessageDialog.Show(Application.Current.MainWindow, MessageDialogType.QuestionWithOKCancelTemplate, LanguageHelper.GetInstance().GetString("messagebox_Are_you_sure_to_stop_downloading_the_drivers"), out confirmStopDownloadDialog);
             if (result == MessageDialogResult.OK)
             {
                 ViewModelLocator.GetInstance().InstallComponent.StopDownloadCommand.Execute(null);

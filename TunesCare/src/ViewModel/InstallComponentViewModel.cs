@@ -177,9 +177,9 @@ namespace TunesCare.ViewModel
             downloadedFileSizeTimer.Tick += DownloadedFileSizeTimer_Tick;
 
             Step = IsNeedInstall() ? InstallComponentStep.State_Error : InstallComponentStep.State_OK;
-            NetworkStatus.AvailabilityChanged += (p, q) =>
+            NetworkStatus.AvailabilityChanged += (sender, e) =>
             {
-                if (q.IsAvailable && Step == InstallComponentStep.DownloadTimeOut)
+                if (e.IsAvailable && Step == InstallComponentStep.DownloadTimeOut)
                 {
                     Step = InstallComponentStep.Downloading;
                     speedTimer.IsEnabled = true;
@@ -191,7 +191,7 @@ namespace TunesCare.ViewModel
                     }
                     
                 }
-                else if (!q.IsAvailable && Step == InstallComponentStep.Downloading)
+                else if (!e.IsAvailable && Step == InstallComponentStep.Downloading)
                 {
                     Step = InstallComponentStep.DownloadTimeOut;
                     speedTimer.IsEnabled = false;
@@ -321,14 +321,14 @@ namespace TunesCare.ViewModel
                         int ret = 0;
                         for (int i = 0; i < 3; i++)
                         {
-                            ret = TunesCareWrapper.DownloadItunes(iTunesFile, new ProgressCallBack((p, q) =>
+                            ret = TunesCareWrapper.DownloadItunes(iTunesFile, new ProgressCallBack((downSize, allSize) =>
                             {
                                 CanStopDownload = true;
-                                if (q != 0)
+                                if (allSize != 0)
                                 {
-                                    DownloadedFileSize = Convert.ToDouble(p);
-                                    TotalFileSize = Convert.ToDouble(q);
-                                    DownloadProgressValue = (Convert.ToDouble(p) / (Convert.ToDouble(q)));
+                                    DownloadedFileSize = Convert.ToDouble(downSize);
+                                    TotalFileSize = Convert.ToDouble(allSize);
+                                    DownloadProgressValue = (Convert.ToDouble(downSize) / (Convert.ToDouble(allSize)));
                                 }
                             }));
                             if (ret == 0)
@@ -398,7 +398,7 @@ namespace TunesCare.ViewModel
                 if (TunesCareWrapper.InstallItunes(iTunesFile, Path.Combine(
                         Path.GetDirectoryName(iTunesFile),
                         Path.GetFileNameWithoutExtension(iTunesFile)),
-                        new InstallCallBack((count, name, p, tp) =>
+                        new InstallCallBack((count, name, progress, totalProgress) =>
                 {
                     if (InstallMessage != string.Empty
                                 && !InstallMessage.Equals(string.Format(LanguageHelper.GetInstance().GetString("page_repair_install_component"), name)))
@@ -407,11 +407,11 @@ namespace TunesCare.ViewModel
                         Thread.Sleep(1000);
                     }
                     InstallMessage = name;
-                    if (tp != 0)
+                    if (totalProgress != 0)
                     {
-                        InstallProgress = 100 * (Convert.ToDouble(p) / Convert.ToDouble(tp));
+                        InstallProgress = 100 * (Convert.ToDouble(progress) / Convert.ToDouble(totalProgress));
                     }
-                    Console.WriteLine($"Count = {count} name = {name} progress={p} totalProgress = {tp}");
+                    Console.WriteLine($"Count = {count} name = {name} progress={progress} totalProgress = {totalProgress}");
                  })) == 0)
                 {
                     Step = InstallComponentStep.InstallSucceed;

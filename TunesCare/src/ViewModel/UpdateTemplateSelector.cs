@@ -16,8 +16,8 @@ namespace TunesCare.ViewModel
             {
                 // Templates come from the enclosing window named tunesCare_updateDialog.
                 MetroWindow mw = VisualTreeHelper.GetParentObject<MetroWindow>(container, "tunesCare_updateDialog");
-                UpdateStatues messageType = (UpdateStatues)item;
-                switch (messageType)
+                UpdateStatues updateStatus = (UpdateStatues)item;
+                switch (updateStatus)
                 {
                     case UpdateStatues.Checking:
                         return (DataTemplate)mw.FindResource("CheckingTemplate");

@@ -15,9 +15,9 @@ namespace TunesCare.ViewModel
         public void InitDownloader()
         {
             helper = new UpgradeHelper(ConfigManager.GetInstance().AppConfig.SiteInfo.DownloadURL);
-            helper.StatusChangedHandle += (p) =>
+            helper.StatusChangedHandle += (status) =>
             {
-                switch (p)
+                switch (status)
                 {
                     case Peldabex.Util.NetUtils.DownloadStatus.Error:
                         State = UpdateStatues.DownloadTimeOut;
@@ -28,14 +28,14 @@ namespace TunesCare.ViewModel
             {
                 State = UpdateStatues.DownloadComplete;
             };
-            helper.DownloadProgressHandle += (g, t, s) =>
+            helper.DownloadProgressHandle += (got, total, speed) =>
             {
-                DownloadSpeed = s;
-                DownloadTotalSize = t;
-                DownloadSize = g;
-                if (t != 0)
+                DownloadSpeed = speed;
+                DownloadTotalSize = total;
+                DownloadSize = got;
+                if (total != 0)
                 {
-                    DownloadProgressValue = Convert.ToDouble(g) / Convert.ToDouble(t);
+                    DownloadProgressValue = Convert.ToDouble(got) / Convert.ToDouble(total);
                 }
             };
         }
