@@ -28,9 +28,9 @@ namespace Peldabex.UI.Controls
 
             // A local value set on Text would replace a binding on it, so DecorationText is copied
             // only when Text is unbound.
-            BindingBase b = BindingOperations.GetBinding(this, Run.TextProperty);
+            BindingBase binding = BindingOperations.GetBinding(this, Run.TextProperty);
 
-            if (b == null)
+            if (binding == null)
             {
                 this.Text = DecorationText;
             }

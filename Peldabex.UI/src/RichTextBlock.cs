@@ -99,7 +99,7 @@ namespace Peldabex.UI.Controls
                 string[] splitWords = this.Text.Split(this.originalRichText.Select(p => p.DecorationText).ToArray(), StringSplitOptions.RemoveEmptyEntries);
 
                 //Dictionary to keep order text
-                Dictionary<int, RichText> orgrtDic = new Dictionary<int, RichText>();
+                Dictionary<int, RichText> richTextsByIndex = new Dictionary<int, RichText>();
 
                 //Find original RichText and remove it from the input string
                 foreach (var item in originalRichText)
@@ -113,7 +113,7 @@ namespace Peldabex.UI.Controls
                         item.Length = item.DecorationText.Length;
                         // Keyed by start index, so two segments with the same start make Add
                         // throw.
-                        orgrtDic.Add(item.StartIndex, item);
+                        richTextsByIndex.Add(item.StartIndex, item);
                         txt = txt.Replace(item.DecorationText, new string('^', item.DecorationText.Length)); //Replace with '^' chars -> to not use it twice if it is twice in the string
                     }
                 }
@@ -127,18 +127,18 @@ namespace Peldabex.UI.Controls
                     if (txt.Contains(sp))
                     {
                         var rt = InitializeRichText(sp, ref i, j, ref txt);
-                        orgrtDic.Add(rt.StartIndex, rt);
+                        richTextsByIndex.Add(rt.StartIndex, rt);
                     }
                 }
 
                 //Sort to get Right order
-                orgrtDic = orgrtDic.OrderBy(o => o.Key).ToDictionary(p => p.Key, p => p.Value);
+                richTextsByIndex = richTextsByIndex.OrderBy(o => o.Key).ToDictionary(p => p.Key, p => p.Value);
 
                 //clear
                 this.Inlines.Clear();
 
                 //Add text parts in to TextBlock
-                foreach (var rtpair in orgrtDic)
+                foreach (var rtpair in richTextsByIndex)
                 {
                     // Lets bindings on the segments resolve against the block's data.
                     rtpair.Value.DataContext = this.DataContext;
@@ -159,20 +159,20 @@ namespace Peldabex.UI.Controls
         /// </summary>
         private RichText InitializeRichText(string sp, ref int i, int j, ref string originalTxt)
         {
-            RichText rt1 = new RichText();
-            rt1.BeginInit();
+            RichText richText = new RichText();
+            richText.BeginInit();
             //Index of the the sub string in the text
-            rt1.StartIndex = originalTxt.IndexOf(sp);
-            rt1.Length = sp.Length;
-            rt1.DecorationText = sp;
-            rt1.EndInit();
+            richText.StartIndex = originalTxt.IndexOf(sp);
+            richText.Length = sp.Length;
+            richText.DecorationText = sp;
+            richText.EndInit();
 
             ++i;
             //replace this occurrence with '^' chars, they won't shift any word, so we do not need to worry about number of text.
             if (i != j && sp == " ")
             {
-                originalTxt = originalTxt.Remove(rt1.StartIndex, sp.Length).Insert(rt1.StartIndex, new string('^', sp.Length));
-                return rt1;
+                originalTxt = originalTxt.Remove(richText.StartIndex, sp.Length).Insert(richText.StartIndex, new string('^', sp.Length));
+                return richText;
             }
             else if (i == j)
             {
@@ -181,10 +181,10 @@ namespace Peldabex.UI.Controls
             }
             else
             {
-                originalTxt = originalTxt.Remove(rt1.StartIndex, sp.Length).Insert(rt1.StartIndex, new string('^', sp.Length));
+                originalTxt = originalTxt.Remove(richText.StartIndex, sp.Length).Insert(richText.StartIndex, new string('^', sp.Length));
             }
 
-            return rt1;
+            return richText;
         }
         #endregion
     }
