@@ -82,7 +82,7 @@ namespace TunesCare.Tests
                 HttpListenerResponse response = context.Response;
                 if (!files.TryGetValue(context.Request.Url.AbsolutePath.TrimStart('/'), out byte[] content))
                 {
-                    response.StatusCode = 404;
+                    response.StatusCode = (int)HttpStatusCode.NotFound;
                     response.Close();
                     return;
                 }
@@ -94,11 +94,11 @@ namespace TunesCare.Tests
                     from = int.Parse(range.Substring("bytes=".Length).TrimEnd('-'));
                     if (from >= content.Length)
                     {
-                        response.StatusCode = 416;
+                        response.StatusCode = (int)HttpStatusCode.RequestedRangeNotSatisfiable;
                         response.Close();
                         return;
                     }
-                    response.StatusCode = 206;
+                    response.StatusCode = (int)HttpStatusCode.PartialContent;
                     response.AddHeader("Content-Range", $"bytes {from}-{content.Length - 1}/{content.Length}");
                 }
                 if (NoLength)
